@@ -196,6 +196,8 @@ public class BaseUI : MonoBehaviour
         }
         // Restores normal speed so the next level does not start paused.
         Time.timeScale = 1;
+        // The level after the one just played, never past the last of the 20 (index 19).
+        Singleton<GameController>.Instance.SelectedLevel = Mathf.Clamp(Singleton<GameController>.Instance.SelectedLevel + 1, 0, 19);
         SceneManager.LoadScene("MainSceneNew");
     }
 }

@@ -12,9 +12,9 @@ public class GameController : Singleton<GameController>
     void Awake()
     {
 
-        if (!PlayerPrefs.HasKey("unlockedLevel"))
+        if (!PlayerPrefs.HasKey("UnlockedLevel"))
         {
-            PlayerPrefs.SetInt("unlockedLevel", 0);
+            PlayerPrefs.SetInt("UnlockedLevel", 0);
         }
         else
         {

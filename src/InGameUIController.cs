@@ -59,12 +59,11 @@ public class InGameUIController : MonoBehaviour {
         if (!ref_InGameController.isMissionComplete)
         {
             // Time.deltaTime is 0 while paused, so the timer stops too. For example, 125.6 s gives
-            // minutes 2 and seconds 5.6, which shows as "2:6"; seconds are not zero-padded and can
-            // round up to 60.
+            // minutes 2 and seconds 5.6, which shows as "2:05": whole seconds, in two digits.
             time += Time.deltaTime;
             minutes = Mathf.Floor(time / 60);
             seconds = time % 60;
-            TotalSurvivalTime.text = "Survival Time:" + Mathf.Round(minutes) + ":" + Mathf.Round(seconds);
+            TotalSurvivalTime.text = "Survival Time:" + Mathf.Round(minutes) + ":" + Mathf.Floor(seconds).ToString("00");
         }
     }
 

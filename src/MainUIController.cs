@@ -25,12 +25,11 @@ public class MainUIController : MonoBehaviour
 
 
     /// <summary>
-    /// Music starts here only when the sound flag is on, and PlayMainMenuMusic checks the music
-    /// flag as well, so both must be on.
+    /// Music starts here when the music flag is on.
     /// </summary>
     private void Awake()
     {
-        if (SoundManager.isSoundOn() && Singleton<GameController>.Instance.soundController != null)
+        if (SoundManager.isMusicOn() && Singleton<GameController>.Instance.soundController != null)
         {
             Singleton<GameController>.Instance.soundController.PlayMainMenuMusic();
         }

@@ -198,6 +198,7 @@ public class UnityAds : MonoBehaviour
 								}else if(this.RewardType.Equals("FreeCash")){
 									Singleton<GameController>.Instance.ref_StoreManager.addCoins(200);
 									FindObjectOfType<MainUIController>().ShowRewardSecuessPopUp();
+									this.RewardType = string.Empty;
 								}else{
 									RewardOnVideoComplete();
 								}
