@@ -57,7 +57,7 @@ static class Game
     public static void Do(params string[] commands)
     {
         foreach (var command in commands) Program.Command(command);
-        Xunit.Assert.DoesNotContain("Error: ", Log);
+        Xunit.Assert.DoesNotContain("Exception:", Log);
     }
 
     /// <summary>The newest active component of type T: the panel on top.</summary>
