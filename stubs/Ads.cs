@@ -37,7 +37,7 @@ namespace UnityEngine.Advertisements
     }
 }
 
-public enum GADBannerSize { BANNER, SMART_BANNER }
+public enum GADBannerSize { SMART_BANNER }
 
 public class GoogleMobileAdBanner
 {

@@ -286,7 +286,6 @@ public class JobTests
         Assert.Contains("AdMob: rewarded video shown", Game.Log);
         Assert.Equal(100, Game.Coins);
 
-        Singleton<GameController>.Instance.SelectedMissionMode = "SurvivalMode";
         Game.Do("MainUIController.PlayBtn", "wait 0.2", "MissionSelection.LoadSurvivalMode", "wait 0.2");
         Assert.Equal("MainSceneNew", Engine.scene);
         Assert.Contains("AdMob: banner shown", Game.Log);

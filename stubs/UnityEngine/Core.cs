@@ -26,7 +26,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static void Destroy(Object obj) => Engine.Destroy(obj);
 
@@ -190,7 +189,7 @@ namespace UnityEngine
         static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static string nextScene;
         internal static int layingOut;
-        public static int frameCount;
+        internal static int frameCount;
         public static string scene { get; private set; }
 
         /// <summary>Live objects in the order they were made.</summary>
@@ -390,7 +389,7 @@ namespace UnityEngine
     /// <summary>Kept in a file in the working folder, so a second run carries the save on.</summary>
     public static class PlayerPrefs
     {
-        public static string path = "PlayerPrefs.txt";
+        const string path = "PlayerPrefs.txt";
         static Dictionary<string, object> prefs;
 
         static Dictionary<string, object> Prefs => prefs ??= !File.Exists(path) ? new Dictionary<string, object>()
@@ -456,7 +455,7 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { LowerCenter }
 
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public sealed class HideInInspector : Attribute { }

@@ -29,11 +29,8 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, name = "image " + rect.width + "x" + rect.height };
+            new Sprite { name = "image " + rect.width + "x" + rect.height };
     }
 
     /// <summary>
