@@ -55,8 +55,7 @@ public static class Program
             .FirstOrDefault(m => !(m is MethodInfo method) || method.GetParameters().Length == (value == null ? 0 : 1))
             ?? throw new ArgumentException("no " + memberName + " on " + typeName);
         bool isStatic = member is MethodInfo mi ? mi.IsStatic : member is FieldInfo fi ? fi.IsStatic : ((PropertyInfo)member).GetMethod.IsStatic;
-        object obj = isStatic ? null : Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).LastOrDefault(type.IsInstanceOfType)
-            ?? throw new ArgumentException("no active " + typeName + " on screen");
+        object obj = isStatic ? null : Newest(type) ?? throw new ArgumentException("no active " + typeName + " on screen");
         switch (member)
         {
             case MethodInfo method:
@@ -74,6 +73,10 @@ public static class Program
                 break;
         }
     }
+
+    /// <summary>The newest active component of that type: the panel on top.</summary>
+    public static Component Newest(Type type) =>
+        Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).LastOrDefault(type.IsInstanceOfType);
 
     static object Parse(string value, Type type) =>
         type.IsEnum ? Enum.Parse(type, value, true) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

@@ -61,7 +61,7 @@ static class Game
     }
 
     /// <summary>The newest active component of type T: the panel on top.</summary>
-    public static T Top<T>() => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).LastOrDefault();
+    public static T Top<T>() where T : Component => (T)Program.Newest(typeof(T));
 
     public static GameObject Named(string name) => Engine.Objects.LastOrDefault(g => g.name == name);
 

@@ -31,9 +31,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            var go = target is Component c ? c.gameObject : (GameObject)target;
-            while (go.transform.parent != null) go = go.transform.parent.gameObject;
-            go.kept = true;
+            Engine.Root(target is Component c ? c.gameObject : (GameObject)target).kept = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
@@ -315,7 +313,7 @@ namespace UnityEngine
             Layout(scenes[name]);
         }
 
-        static GameObject Root(GameObject go)
+        internal static GameObject Root(GameObject go)
         {
             while (go.transform.parent != null) go = go.transform.parent.gameObject;
             return go;
