@@ -181,11 +181,8 @@ public class BaseUI : MonoBehaviour
         {
             ref_InGameUIController = FindObjectOfType<InGameUIController>();
         }
-        else
-        {
-            ref_InGameUIController.pauseClicked();
-            Singleton<GameController>.Instance.ref_UnityAds.ShowAdmob_Unity_RandomCustomAd();
-        }
+        ref_InGameUIController.pauseClicked();
+        Singleton<GameController>.Instance.ref_UnityAds.ShowAdmob_Unity_RandomCustomAd();
     }
 
     public void LoadNextLevel()

@@ -303,14 +303,18 @@ public class CustomDataLoader : MonoBehaviour
         Texture2D texture = new Texture2D(1, 1);
         WWW www = new WWW(_URL);
         yield return www;
-        www.LoadImageIntoTexture(texture);
+        // A game whose image fails to download is left out of LoadedData, as feature games are.
+        if (www.error == null)
+        {
+            www.LoadImageIntoTexture(texture);
 
-        curData.URL = _URL;
-        curData.Bundle = _bundle;
-        curData.Texture = texture;
-        curData.Name = _name;
+            curData.URL = _URL;
+            curData.Bundle = _bundle;
+            curData.Texture = texture;
+            curData.Name = _name;
 
-        LoadedData.Add(curData);
+            LoadedData.Add(curData);
+        }
     }
 
 

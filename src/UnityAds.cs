@@ -54,6 +54,7 @@ public class UnityAds : MonoBehaviour
 			AndroidAdMob.Client.OnInterstitialOpened += OnInterstisialsOpen;
 			AndroidAdMobController.Instance.OnRewardedVideoLoaded += HandleOnRewardedVideoLoaded;
 			AndroidAdMobController.Instance.OnRewardedVideoAdClosed += HandleOnRewardedVideoAdClosed;
+			AndroidAdMobController.Instance.OnRewarded += RewardOnVideoComplete;
 			// Both ad types are requested at startup so the readiness flags can turn true before
 			// the first show.
 			AndroidAdMobController.Instance.LoadInterstitialAd();
@@ -154,6 +155,7 @@ public class UnityAds : MonoBehaviour
 			}
   }
   public void ShowRewardedAd(){
+		this.RewardType = string.Empty;
     if(Advertisement.IsReady("rewardedVideo")){
 				// The result callback grants the reward, so nothing is given unless the video
 				// finishes.
@@ -194,15 +196,14 @@ public class UnityAds : MonoBehaviour
 								if(this.RewardType.Equals("MediKit")){
 									Singleton<GameController>.Instance.ref_StoreManager.GiveMediKit(1);
 									FindObjectOfType<BaseUI>().ShowRewardSecuessPopUp();
-									this.RewardType = string.Empty;
 								}else if(this.RewardType.Equals("FreeCash")){
 									Singleton<GameController>.Instance.ref_StoreManager.addCoins(200);
 									FindObjectOfType<MainUIController>().ShowRewardSecuessPopUp();
-									this.RewardType = string.Empty;
 								}else{
 									RewardOnVideoComplete();
 								}
 								LogEvent("Unity_RewardedVideoComplete","RewardName "+ this.RewardType,"Completed");
+								this.RewardType = string.Empty;
 								break;
 						case ShowResult.Skipped:
 								Debug.Log("The ad was skipped before reaching the end.");
@@ -234,8 +235,8 @@ public class UnityAds : MonoBehaviour
   }
   public void ShowIntertialRewardedVideo(){
   	if(IsRewardedVideoAdReady){
+				// The OnRewarded event pays, so a video closed before its end gives nothing.
 				AndroidAdMobController.Instance.ShowRewardedVideo();
-				RewardOnVideoComplete();
     }
     // Runs whether or not a video was shown; it returns early while one is still ready.
     LoadRewardedVideo();

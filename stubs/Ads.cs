@@ -60,13 +60,15 @@ public class GoogleMobileAdBanner
 
 public class AndroidAdMobController
 {
-    /// <summary>Switch: whether the ad network fills a load (no fill by default).</summary>
+    /// <summary>Switches: whether the ad network fills a load (no fill by default), and whether a
+    /// shown rewarded video is watched to its end and so earns the reward.</summary>
     public static bool fill;
+    public static bool rewarded = true;
     static AndroidAdMobController instance;
     public static AndroidAdMobController Instance => instance ??= new AndroidAdMobController();
 
     bool interstitialLoaded, rewardedLoaded;
-    public event Action OnInterstitialLoaded, OnInterstitialOpened, OnRewardedVideoLoaded, OnRewardedVideoAdClosed;
+    public event Action OnInterstitialLoaded, OnInterstitialOpened, OnRewardedVideoLoaded, OnRewardedVideoAdClosed, OnRewarded;
 
     public void Init(string bannersUnitId, string interstitialUnitId) => Debug.Log("AdMob: initialised");
     public void SetInterstisialsUnitID(string id) { }
@@ -99,7 +101,8 @@ public class AndroidAdMobController
     {
         if (!rewardedLoaded) return;
         rewardedLoaded = false;
-        Debug.Log("AdMob: rewarded video shown");
+        Debug.Log("AdMob: rewarded video shown" + (rewarded ? "" : ", closed before its end"));
+        if (rewarded) OnRewarded?.Invoke();
         OnRewardedVideoAdClosed?.Invoke();
     }
 

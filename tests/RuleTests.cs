@@ -67,6 +67,12 @@ public class RuleTests
         Assert.Contains("Analytics: event WatchVideoFailed", Game.Log);
         Game.Do("InGameUIController.StorePressed", "StoreController.watchVideoClicked");
         Assert.Equal(0, Game.Coins);
+
+        Game.Do("AndroidAdMobController.fill true", "AndroidAdMobController.rewarded false");
+        AndroidAdMobController.Instance.LoadRewardedVideo();
+        Game.Do("StoreController.watchVideoClicked");
+        Assert.Contains("AdMob: rewarded video shown, closed before its end", Game.Log);
+        Assert.Equal(0, Game.Coins);
     }
 
     [Fact]
