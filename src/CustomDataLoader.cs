@@ -38,17 +38,17 @@ public class CustomDataLoader : MonoBehaviour
     private string adClickType = string.Empty;
 
 
-    public static CustomDataLoader _instacne = null;
-    public static CustomDataLoader Instacne
+    public static CustomDataLoader _instance = null;
+    public static CustomDataLoader Instance
     {
         get
         {
             // Falls back to a scene search when Awake has not yet set the instance.
-            if (_instacne == null)
+            if (_instance == null)
             {
-                _instacne = FindObjectOfType(typeof(CustomDataLoader)) as CustomDataLoader;
+                _instance = FindObjectOfType(typeof(CustomDataLoader)) as CustomDataLoader;
             }
-            return _instacne;
+            return _instance;
         }
     }
 
@@ -61,9 +61,9 @@ public class CustomDataLoader : MonoBehaviour
         if (!ObjCreated)
         {
             DontDestroyOnLoad(this.gameObject);
-            if (_instacne == null)
+            if (_instance == null)
             {
-                _instacne = this;
+                _instance = this;
             }
             ObjCreated = true;
         }

@@ -95,7 +95,7 @@ public class UnityAds : MonoBehaviour
 		if(IsInterstisialsAdReady){
 			ShowAdmobAd();
 		}else{
-			CustomDataLoader.Instacne.ShowFeatureAd();
+			CustomDataLoader.Instance.ShowFeatureAd();
 		}
 	}
 
@@ -103,7 +103,7 @@ public class UnityAds : MonoBehaviour
 		if(IsInterstisialsAdReady){
 			ShowAdmobAd();
 		}else{
-			CustomDataLoader.Instacne.ShowCustomAd();
+			CustomDataLoader.Instance.ShowCustomAd();
 		}
 	}
 	public void ShowAdmob_Unity_RandomCustomAd(){
@@ -113,7 +113,7 @@ public class UnityAds : MonoBehaviour
 			if(Advertisement.IsReady()){
 				ShowUnityAd();
 			}else{
-				CustomDataLoader.Instacne.ShowCustomAd();
+				CustomDataLoader.Instance.ShowCustomAd();
 			}
 		}
 	}

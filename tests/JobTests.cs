@@ -24,7 +24,7 @@ public class JobTests
         Game.Do("MainUIController.settingBtnPressed");
         var menu = Game.Top<MainUIController>();
         Assert.True(menu.SoundSettingPanel.activeSelf);
-        Assert.Equal("image 6x4", CustomDataLoader.Instacne.adImage.sprite.name);
+        Assert.Equal("image 6x4", CustomDataLoader.Instance.adImage.sprite.name);
         Game.Do("MainUIController.MusicClicked", "MainUIController.SoundClicked");
         Assert.Equal("off", menu.Music.sprite.name);
         Assert.Equal("off", menu.Sound.sprite.name);
@@ -296,7 +296,7 @@ public class JobTests
     public void CrossPromotionShowsFeedGamesAndOpensTheirStoreLinks()
     {
         Game.Start(() => Game.Feed(2, Game.Ad("Featured"), Game.Ad("Own", bundle: Game.OwnApp), Game.Ad("A"), Game.Ad("B"), Game.Ad("C")));
-        var loader = CustomDataLoader.Instacne;
+        var loader = CustomDataLoader.Instance;
         Assert.Equal(2, loader.LoadedData.Count);
         Assert.DoesNotContain(loader.LoadedData, d => d.Bundle == Game.OwnApp);
         Assert.All(loader.LoadedData, d => Assert.Equal((6, 4), (d.Texture.width, d.Texture.height)));

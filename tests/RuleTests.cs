@@ -80,7 +80,7 @@ public class RuleTests
     {
         Game.Start(() => Game.Feed(5, "", Game.Ad("A")));
         var ads = Singleton<GameController>.Instance.ref_UnityAds;
-        var adImage = CustomDataLoader.Instacne.adImage.gameObject;
+        var adImage = CustomDataLoader.Instance.adImage.gameObject;
         ads.ShowAdmob_Unity_RandomCustomAd();
         Assert.EndsWith("Unity Ads: video played, Finished", Game.Log.Trim());
         Game.Do("Advertisement.available false");
@@ -115,7 +115,7 @@ public class RuleTests
     {
         Game.Start(() => Game.Feed(5, Game.Ad("Broken", "file:///missing.png") + Game.Ad("Own", bundle: Game.OwnApp),
             Game.Ad("Own", bundle: Game.OwnApp), Game.Ad("A"), Game.Ad("A")));
-        var loader = CustomDataLoader.Instacne;
+        var loader = CustomDataLoader.Instance;
         Assert.Equal(new[] { "A" }, loader.LoadedData.Select(d => d.Name));
         Assert.Empty(loader.FeatureData);
         Game.Do("MainUIController.settingBtnPressed");
