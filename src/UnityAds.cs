@@ -19,10 +19,10 @@ public class UnityAds : MonoBehaviour
   private bool IsInterstisialsAdReady;
   private bool IsRewardedVideoAdReady;
 
-  private GoogleMobileAdBanner banner2;
+  private GoogleMobileAdBanner banner;
 
-  private string InterstitialUnityId = "ca-app-pub-0000000000000000/0000000001";
-  private string BannersUnityId = "ca-app-pub-0000000000000000/0000000002";
+  private string InterstitialUnitId = "ca-app-pub-0000000000000000/0000000001";
+  private string BannersUnitId = "ca-app-pub-0000000000000000/0000000002";
 
   private string RewardedVideoAdUnitID = "ca-app-pub-0000000000000000/0000000003";
   public GADBannerSize size = GADBannerSize.SMART_BANNER;
@@ -45,9 +45,9 @@ public class UnityAds : MonoBehaviour
 			//init analytics
 			AndroidGoogleAnalytics.Instance.StartTracking();
 			AndroidGoogleAnalytics.Instance.SetTrackerID("UA-00000000-0");
-			AndroidAdMobController.Instance.Init(BannersUnityId,InterstitialUnityId);
-			AndroidAdMobController.Instance.SetInterstisialsUnitID(InterstitialUnityId);
-			AndroidAdMobController.Instance.SetBannersUnitID(BannersUnityId);
+			AndroidAdMobController.Instance.Init(BannersUnitId,InterstitialUnitId);
+			AndroidAdMobController.Instance.SetInterstisialsUnitID(InterstitialUnitId);
+			AndroidAdMobController.Instance.SetBannersUnitID(BannersUnitId);
 			AndroidAdMobController.Instance.SetRewardedVideoAdUnitID(RewardedVideoAdUnitID);
 
 			AndroidAdMob.Client.OnInterstitialLoaded += OnInterstisialsLoaded;
@@ -179,11 +179,7 @@ public class UnityAds : MonoBehaviour
 	/// Checks only the Unity placement, not AdMob.
 	/// </summary>
 	public bool isRewardedVideoReady(){
-					bool temp = false;
-					if(Advertisement.IsReady("rewardedVideo")){
-						temp = true;
-					}
-					return temp;
+					return Advertisement.IsReady("rewardedVideo");
 	}
 
       void HandleShowResult (ShowResult result) {
@@ -242,7 +238,7 @@ public class UnityAds : MonoBehaviour
     LoadRewardedVideo();
   }
 
-	void LoadInterial()
+	void LoadInterstitial()
 	{
 			if(IsInterstisialsAdReady)
 				return;
@@ -259,13 +255,13 @@ public class UnityAds : MonoBehaviour
 	 /// <summary>
 	 /// Static, so a banner created in one scene is reused by any later instance with the same key.
 	 /// </summary>
-	 private static Dictionary<string, GoogleMobileAdBanner> _refisterdBanners = null;
-	 public static Dictionary<string, GoogleMobileAdBanner> registerdBanners{
+	 private static Dictionary<string, GoogleMobileAdBanner> _registeredBanners = null;
+	 public static Dictionary<string, GoogleMobileAdBanner> registeredBanners{
 			   get {
-					   if (_refisterdBanners == null) {
-							   _refisterdBanners = new Dictionary<string, GoogleMobileAdBanner>();
+					   if (_registeredBanners == null) {
+							   _registeredBanners = new Dictionary<string, GoogleMobileAdBanner>();
 					   }
-					   return _refisterdBanners;
+					   return _registeredBanners;
 			   }
 	 }
 
@@ -275,35 +271,35 @@ public class UnityAds : MonoBehaviour
 		}
 		public void ShowBanner()
 		{
-				GoogleMobileAdBanner banner2 = null;
-				if (registerdBanners.ContainsKey(sceneBannerId)) {
-						  banner2 = registerdBanners[sceneBannerId];
+				GoogleMobileAdBanner banner = null;
+				if (registeredBanners.ContainsKey(sceneBannerId)) {
+						  banner = registeredBanners[sceneBannerId];
 				}else {
-						banner2 = AndroidAdMobController.Instance.CreateAdBanner(anchor, size);
-						registerdBanners.Add(sceneBannerId, banner2);
+						banner = AndroidAdMobController.Instance.CreateAdBanner(anchor, size);
+						registeredBanners.Add(sceneBannerId, banner);
 			  }
 			  // A banner still loading is not shown here.
-			  if(banner2.IsLoaded && !banner2.IsOnScreen)
+			  if(banner.IsLoaded && !banner.IsOnScreen)
 			  {
-					banner2.Show();
+					banner.Show();
 			  }
 
 		}
 
 		public void HideBanner()
 		{
-			   if (registerdBanners.ContainsKey(sceneBannerId))
+			   if (registeredBanners.ContainsKey(sceneBannerId))
 			   {
-					 GoogleMobileAdBanner banner2 = registerdBanners[sceneBannerId];
-					 if(banner2.IsLoaded)
+					 GoogleMobileAdBanner banner = registeredBanners[sceneBannerId];
+					 if(banner.IsLoaded)
 					 {
-						 if(banner2.IsOnScreen)
+						 if(banner.IsOnScreen)
 						 {
-							 banner2.Hide();
+							 banner.Hide();
 						 }
 					 }else{
 						  // Stops a banner that is still loading from appearing once it loads.
-						  banner2.ShowOnLoad = false;
+						  banner.ShowOnLoad = false;
 					 }
 			   }
 		}

@@ -103,11 +103,11 @@ public class RuleTests
     public void BannerIsReusedByObjectNameAndStaysHiddenWhileLoading()
     {
         Game.Mission("SurvivalMode");
-        var banner = UnityAds.registerdBanners["Banner_UnityAds"];
+        var banner = UnityAds.registeredBanners["Banner_UnityAds"];
         Assert.False(banner.ShowOnLoad);
         Game.Do("InGameUIController.Home", "wait 0.1");
         Assert.Single(Game.Log.Split('\n'), l => l.StartsWith("AdMob: banner requested"));
-        Assert.Same(banner, UnityAds.registerdBanners.Values.Single());
+        Assert.Same(banner, UnityAds.registeredBanners.Values.Single());
     }
 
     [Fact]
