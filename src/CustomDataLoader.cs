@@ -24,9 +24,9 @@ public class CustomDataLoader : MonoBehaviour
     public List<Data> FeatureData;
     public int ListLimit = 5;
 
-    private bool _isURLoaded;
+    private bool _isURLLoaded;
     private static bool ObjCreated;
-    private string googelDriveURL = "https://mirror.example/uc?export=download&id=ads-feed";
+    private string googleDriveURL = "https://mirror.example/uc?export=download&id=ads-feed";
     private string url = "https://feed.example/s/ads-feed/AdsFeed.xml?dl=0";
     public string SelectedBundle = "play.google.com/store/apps/details?id=com.example.game";
     public string SelectedURL = string.Empty;
@@ -103,7 +103,7 @@ public class CustomDataLoader : MonoBehaviour
             // Stops the downloaded XML from resolving external DTDs or entities.
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(www.text);
-            _isURLoaded = true;
+            _isURLLoaded = true;
             int _totalAllGameCount = xmlDoc.SelectNodes("AdsCompaign/AllGames/Game").Count;
             int _totalFeatureGameCount = xmlDoc.SelectNodes("AdsCompaign/FeatureGames/Game").Count;
             // The feed must contain /AdsCompaign/ListLimit holding an integer, or parsing stops
@@ -129,7 +129,7 @@ public class CustomDataLoader : MonoBehaviour
         else
         {
             Debug.Log("ERROR: " + www.error);
-            _isURLoaded = false;
+            _isURLLoaded = false;
 
             // Falls back to the backup feed only once. The flag stops the retry chain after the
             // second failure.
@@ -137,7 +137,7 @@ public class CustomDataLoader : MonoBehaviour
             {
                 print("DropBox Link Not Working");
                 StopAllCoroutines();
-                url = googelDriveURL;
+                url = googleDriveURL;
                 ifURLNotWorking = true;
                 StartCoroutine(LoadData());
             }
@@ -145,7 +145,7 @@ public class CustomDataLoader : MonoBehaviour
             {
                 StopAllCoroutines();
                 ifURLNotWorking = true;
-                _isURLoaded = false;
+                _isURLLoaded = false;
             }
         }
 
@@ -162,7 +162,7 @@ public class CustomDataLoader : MonoBehaviour
         //Parse Document
         XmlDocument xmlDoc = new XmlDocument();
         xmlDoc.LoadXml(xmlTextFile.text);
-        _isURLoaded = true;
+        _isURLLoaded = true;
 
         int _totalAllGameCount = xmlDoc.SelectNodes("AdsCompaign/AllGames/Game").Count;
         int _totalFeatureGameCount = xmlDoc.SelectNodes("AdsCompaign/FeatureGames/Game").Count;
@@ -183,7 +183,7 @@ public class CustomDataLoader : MonoBehaviour
 
     public bool isURLLoaded()
     {
-        return _isURLoaded;
+        return _isURLLoaded;
     }
 
     void AddFeatureDataInList(XmlNodeList nodes)

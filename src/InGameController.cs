@@ -49,9 +49,9 @@ public class InGameController : MonoBehaviour {
 	/// Deactivates every mode first, then activates one: a random story entry in level mode,
 	/// otherwise survival.
 	/// </summary>
-	void SetInititalReference () {
+	void SetInitialReference () {
 
-		DisableThis ();
+		DisableAllModes ();
 
 		if (MissionMode.Equals ("LevelMode")) 
 		{
@@ -70,7 +70,7 @@ public class InGameController : MonoBehaviour {
 		}
 	}
 
-	void DisableThis()
+	void DisableAllModes()
 	{
 
 		foreach (Story item in StoryMode) {
@@ -100,7 +100,7 @@ public class InGameController : MonoBehaviour {
 			TotalEnmey = TotalZombieKill [levelNo];
 		}
 
-		SetInititalReference ();
+		SetInitialReference ();
     }
 
 

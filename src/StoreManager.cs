@@ -18,7 +18,7 @@ public class StoreManager : MonoBehaviour
     {
         // Seeding runs before the duplicate check, so every copy does it; it only writes when
         // TotalCoins is absent.
-        defualtCoins();
+        defaultCoins();
         if (!isCreated)
         {
             isCreated = true;
@@ -31,7 +31,7 @@ public class StoreManager : MonoBehaviour
         }
     }
 
-    private void defualtCoins()
+    private void defaultCoins()
     {
         // A first run starts with 0 coins and one medikit pack.
         if (!PlayerPrefs.HasKey("TotalCoins"))
@@ -43,8 +43,8 @@ public class StoreManager : MonoBehaviour
 
     public void GiveMediKit(int quantity)
     {
-        int currentQunatity = PlayerPrefs.GetInt("mediKitPack");
-        PlayerPrefs.SetInt("mediKitPack", currentQunatity + quantity);
+        int currentQuantity = PlayerPrefs.GetInt("mediKitPack");
+        PlayerPrefs.SetInt("mediKitPack", currentQuantity + quantity);
     }
 
     public int GetMediKit()
