@@ -201,10 +201,7 @@ public class CustomDataLoader : MonoBehaviour
             // in completion order, not feed order.
             if (!(_FeatureBundle[i].Equals(curAppBundle)))
             {
-                string url = _FeatureURL[i];
-                string bun = _FeatureBundle[i];
-                string name = _FeatureGameNames[i];
-                StartCoroutine(AddFeatureData(url, bun, name));
+                StartCoroutine(AddFeatureData(_FeatureURL[i], _FeatureBundle[i], _FeatureGameNames[i]));
             }
         }
     }

@@ -24,8 +24,7 @@ public class GameController : Singleton<GameController>
 
     public int getUnlockedLevels()
     {
-        int unLocked = PlayerPrefs.GetInt("UnlockedLevel");
-        return unLocked;
+        return PlayerPrefs.GetInt("UnlockedLevel");
     }
 
     public void UnlockNextStage()

@@ -87,8 +87,7 @@ public class InGameUIController : MonoBehaviour {
     {
         if (Singleton<GameController>.Instance.ref_StoreManager != null)
         {
-            int m = Singleton<GameController>.Instance.ref_StoreManager.GetMediKit();
-            MediKitText.text = m.ToString();
+            MediKitText.text = Singleton<GameController>.Instance.ref_StoreManager.GetMediKit().ToString();
         }
     }
 
