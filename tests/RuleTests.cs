@@ -1,4 +1,4 @@
-// The rules and branches that the jobs rest on, and the slips mended in src/.
+// The rules and branches that the game flow rests on.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

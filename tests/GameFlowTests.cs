@@ -1,11 +1,11 @@
-// One short test a job (../shared/PLAN.md), played through the start's layouts and commands.
+// One short test for each thing a player does, played through the start's layouts and commands.
 using System.Collections;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-public class JobTests
+public class GameFlowTests
 {
     [Fact]
     public void MainMenuOpensWithMusicBannerScreenAndCoins()
